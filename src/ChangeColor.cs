@@ -45,14 +45,14 @@ public class ChangeColor : MonoBehaviour
     }
 
     /// <summary>
-    /// Each stored value has the form "r;g;b" with floats from 0 to 1. The first missing or
-    /// unparsable key throws, and the catch ends the loop, so later slots keep their scene colours.
+    /// Each stored value has the form "r;g;b" with floats from 0 to 1. A missing or unparsable key
+    /// throws, and the catch skips only that slot, which keeps its scene colour.
     /// </summary>
     private void Start()
     {
-        try
+        for (int i = 0; i < colors.Length; i++)
         {
-            for (int i = 0; i < colors.Length; i++)
+            try
             {
                 // change reads the slot from this field, so it must be set before each call; after
                 // a full loop it is left at 5.
@@ -61,9 +61,9 @@ public class ChangeColor : MonoBehaviour
                 color = new Color(float.Parse(tmp[0]), float.Parse(tmp[1]), float.Parse(tmp[2]), 1);
                 change();
             }
-        }
-        catch (System.Exception)
-        {
+            catch (System.Exception)
+            {
+            }
         }
     }
 

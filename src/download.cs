@@ -37,6 +37,11 @@ public class download : MonoBehaviour
     private GameObject loadingScreen;
     [SerializeField]
     private GameObject choseBG;
+    /// <summary>
+    /// The data server's folder of json files; the host points it at its own server.
+    /// </summary>
+    [SerializeField]
+    private string server = "https://raw.githubusercontent.com/Dorsavel2/ProjectShapes/master/json/";
 
 
     bool isDownloading;
@@ -91,7 +96,7 @@ public class download : MonoBehaviour
     //Download a file and save it if its version is new
     IEnumerator downloadFile(string file, string path = "")
     {
-        string url = "https://raw.githubusercontent.com/Dorsavel2/ProjectShapes/master/json/" + file;
+        string url = server + file;
         //Create a folder if it doesin't exist
         try
         {
@@ -148,6 +153,7 @@ public class download : MonoBehaviour
                     Debug.Log("Web: " + www.downloadHandler.text + "\nCurrent: " + Read(file, path));
                     Debug.Log("Filename: " + file + "\nWeb version: " + version + "\nCurrent version: " + (string)JSON.Parse(Read(file, path))["version"]);
                     saveFile(file, www.downloadHandler.text, path);
+                    newLang = true;
                 }
             }
         }

@@ -45,6 +45,7 @@ public class makeOptions : MonoBehaviour
 
         if(visible) lastVisibleShape.setData(o);
         this.clear();
+        formated.Clear();
         if (o.exercises != null)
         {
             foreach (var s in o.exercises)

@@ -153,7 +153,7 @@ public class shapeList : MonoBehaviour
                 item.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     Debug.Log(name + "\n" + shape.data);
-                    shapeMaker.Instance.makeData(name, shape);
+                    shapeMaker.Instance.makeData(name, shape, shape.premade ? null : shape.data);
                     exercise.makeExercise(shape, true);
                     givenData.makeGivenData(shape, true);
                     vc.setActiveContent(shape);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using UnityEngine.UIElements;
 using Mesh = UnityEngine.Mesh;
 using Object = UnityEngine.Object;
 
@@ -55,7 +54,7 @@ public class shapeMaker : MonoBehaviour
         
         if (obj != null)
             shape.setData(obj);
-        else
+        if (_data != null)
         {
             float _f;
             int _i, expected = 0;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ReadJson;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 public class visibleContent : MonoBehaviour
 {
