@@ -26,7 +26,11 @@ public static class Host
         if (words.Length == 0) return;
         if (words[0] == "wait") Player.Run(Number(words[1]));
         else if (words[0] == "show") Player.Frame(() => Console.Write(Show()));
-        else Player.Frame(() => Execute(words));
+        else Player.Frame(() =>
+        {
+            try { Execute(words); }
+            catch (Exception e) { Debug.LogError(e); }
+        });
     }
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);

@@ -12,8 +12,8 @@ namespace SimpleJSON
 {
     public abstract class JSONNode
     {
-        public virtual JSONNode this[string key] { get => JSONNull.Missing; set { } }
-        public virtual JSONNode this[int index] { get => JSONNull.Missing; set { } }
+        public virtual JSONNode this[string key] => JSONNull.Missing;
+        public virtual JSONNode this[int index] => JSONNull.Missing;
         public virtual int Count => 0;
         public virtual string Value => "";
         internal bool IsNull => this is JSONNull;
@@ -93,11 +93,7 @@ namespace SimpleJSON
     {
         internal readonly List<JSONNode> items = new List<JSONNode>();
         public override int Count => items.Count;
-        public override JSONNode this[int index]
-        {
-            get => index >= 0 && index < items.Count ? items[index] : JSONNull.Missing;
-            set { if (index >= 0 && index < items.Count) items[index] = value; else items.Add(value); }
-        }
+        public override JSONNode this[int index] => index >= 0 && index < items.Count ? items[index] : JSONNull.Missing;
         internal override void Write(StringBuilder sb)
         {
             sb.Append('[');
@@ -110,11 +106,7 @@ namespace SimpleJSON
     {
         internal readonly List<KeyValuePair<string, JSONNode>> members = new List<KeyValuePair<string, JSONNode>>();
         public override int Count => members.Count;
-        public override JSONNode this[string key]
-        {
-            get { foreach (var m in members) if (m.Key == key) return m.Value; return JSONNull.Missing; }
-            set { members.RemoveAll(m => m.Key == key); members.Add(new KeyValuePair<string, JSONNode>(key, value)); }
-        }
+        public override JSONNode this[string key] => members.FirstOrDefault(m => m.Key == key).Value ?? JSONNull.Missing;
         public override JSONNode this[int index] => index >= 0 && index < members.Count ? members[index].Value : JSONNull.Missing;
         internal override void Write(StringBuilder sb)
         {
@@ -152,6 +144,14 @@ namespace SimpleJSON
             internal FormatException Error() => new FormatException("Bad JSON at " + at);
             internal void Skip() { while (at < text.Length && char.IsWhiteSpace(text[at])) at++; }
 
+            bool Comma()
+            {
+                Skip();
+                if (at >= text.Length || text[at] != ',') return false;
+                at++;
+                return true;
+            }
+
             void Expect(char c)
             {
                 Skip();
@@ -175,9 +175,8 @@ namespace SimpleJSON
                             Skip();
                             var key = String();
                             Expect(':');
-                            obj[key] = Value();
-                            Skip();
-                        } while (at < text.Length && text[at] == ',' && at++ >= 0);
+                            obj.members.Add(new KeyValuePair<string, JSONNode>(key, Value()));
+                        } while (Comma());
                         Expect('}');
                         return obj;
                     case '[':
@@ -185,7 +184,7 @@ namespace SimpleJSON
                         at++;
                         Skip();
                         if (at < text.Length && text[at] == ']') { at++; return arr; }
-                        do { arr.items.Add(Value()); Skip(); } while (at < text.Length && text[at] == ',' && at++ >= 0);
+                        do arr.items.Add(Value()); while (Comma());
                         Expect(']');
                         return arr;
                     case '"':

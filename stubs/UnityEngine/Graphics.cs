@@ -82,7 +82,7 @@ namespace UnityEngine
         }
     }
 
-    public enum MeshTopology { Triangles, Quads, Lines, LineStrip, Points }
+    public enum MeshTopology { Triangles, Lines }
 
     public class Mesh : Object
     {
@@ -106,7 +106,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh made;
-        public Mesh mesh { get => made ??= new Mesh(); set => made = value; }
+        public Mesh mesh => made ??= new Mesh();
     }
 
     public class MeshRenderer : Component

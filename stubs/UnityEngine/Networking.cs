@@ -9,7 +9,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal Task task;
-        public bool isDone => task.IsCompleted;
         internal bool Finish() { task.Wait(); return true; }
     }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) Player.Destroy(go);
-            else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
-            else if (obj != null) obj.destroyed = true;
         }
     }
 
