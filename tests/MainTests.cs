@@ -110,7 +110,7 @@ public class MainTests
         Player.Frame(Size("s").up);
         Assert.Equal(6, Session.Find<MeshFilter>("Shape").mesh.vertices.Length);
         Assert.Equal("s=6;x=2;o=2d", Current.data);
-        Player.Frame(() => { Size("s").GetComponentInChildrenInput().text = "12"; Size("s").check(); });
+        Player.Frame(() => { Size("s").Field<TMP_InputField>("input").text = "12"; Size("s").check(); });
         Assert.Equal(10, Current.sides);
         Assert.False(Children(Size("s").transform).Single(t => t.name == "Up").GetComponent<Button>().interactable);
     }
@@ -314,5 +314,4 @@ static class Reach
 {
     public static T Field<T>(this object o, string name) =>
         (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
-    public static TMP_InputField GetComponentInChildrenInput(this sizeCheck c) => c.Field<TMP_InputField>("input");
 }
