@@ -62,8 +62,7 @@ public class DataTests
         File.WriteAllText(Path.Combine(s.streaming, "shapesData.json"), text);
         UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
         s.Run("wait 3");
-        var rows = Enumerable.Range(0, Session.Find("List").transform.GetChild(0).GetChild(0).childCount)
-            .Select(i => Session.Find("List").transform.GetChild(0).GetChild(0).GetChild(i)).ToArray();
+        var rows = MainTests.ListRows().ToArray();
         Assert.Equal("3D solids", rows[0].GetChild(0).GetComponent<TMP_Text>().text);
         Assert.Null(rows[0].GetComponent<Button>());
         var cuboid = Session.Find<shapeList>("Side").objects.Single(o => o.id == "cuboid");

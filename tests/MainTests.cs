@@ -15,7 +15,7 @@ public class MainTests
     static Transform Child(string name) => Session.Find(name).transform;
     static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
     static IEnumerable<Transform> Children(string name) => Children(Child(name));
-    static IEnumerable<Transform> ListRows() => Children(Child("List").GetChild(0).GetChild(0));
+    internal static IEnumerable<Transform> ListRows() => Children(Child("List").GetChild(0).GetChild(0));
     static string Label(Transform t) => t.GetChild(0).GetComponent<TMP_Text>().text;
     static sizeCheck Size(string axis) => Children("Insert").Select(t => t.GetComponent<sizeCheck>()).Single(c => c.axis == axis);
 
