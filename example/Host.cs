@@ -78,13 +78,18 @@ public static class Host
         foreach (var component in target.GetComponents<Component>()) Player.Call(component, message);
     }
 
-    /// <summary>An active object by its name, else the active button or toggle whose label shows that text.</summary>
+    /// <summary>An active object by its name, else the active button or toggle whose label shows that text;
+    /// NAME#N picks the N-th of them (from 1, in the order that `show` lists them), NAME the first.</summary>
     public static GameObject Find(string name)
     {
+        int nth = 1, hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name[(hash + 1)..], NumberStyles.None, CultureInfo.InvariantCulture, out var n) && n > 0) (name, nth) = (name[..hash], n);
         var active = Player.SceneObjects().Where(o => o.activeInHierarchy).ToList();
-        return active.FirstOrDefault(o => o.name == name) ?? active.FirstOrDefault(o =>
+        var found = active.Where(o => o.name == name).ToList();
+        if (found.Count == 0) found = active.Where(o =>
             (o.GetComponent<Button>() != null || o.GetComponent<Toggle>() != null) &&
-            Enumerable.Range(0, o.transform.childCount).Any(i => o.transform.GetChild(i).GetComponent<TMP_Text>()?.text == name));
+            Enumerable.Range(0, o.transform.childCount).Any(i => o.transform.GetChild(i).GetComponent<TMP_Text>()?.text == name)).ToList();
+        return found.ElementAtOrDefault(nth - 1);
     }
 
     /// <summary>Each active object, indented by depth, with its text or its toggle's state.</summary>

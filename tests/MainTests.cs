@@ -17,7 +17,6 @@ public class MainTests
     static IEnumerable<Transform> Children(string name) => Children(Child(name));
     internal static IEnumerable<Transform> ListRows() => Children(Child("List").GetChild(0).GetChild(0));
     static string Label(Transform t) => t.GetChild(0).GetComponent<TMP_Text>().text;
-    static sizeCheck Size(string axis) => Children("Insert").Select(t => t.GetComponent<sizeCheck>()).Single(c => c.axis == axis);
 
     /// <summary>The toggles that a makeOptions panel shows: panel, Field, its content, the toggles.</summary>
     static (string text, bool on)[] Options(string panel) =>
@@ -103,16 +102,19 @@ public class MainTests
         Assert.False(Session.Find<Button>("Down").interactable);
 
         s.Run("click Cuboid", "wait 0.1");
-        Player.Frame(Size("y").up);
-        Assert.Equal("s=4;x=2;y=4;z=1.5;o=0", Current.data);
+        float Top() => Session.Find<MeshFilter>("Shape").mesh.vertices.Max(v => v.y);
+        var top = Top();
+        s.Run("click Up#2", "type Value#3 4");
+        Assert.Equal("s=4;x=2;y=4;z=4;o=0", Current.data);
+        Assert.True(Top() > top);
 
-        s.Run("click Polygon", "wait 0.1");
-        Player.Frame(Size("s").up);
+        s.Run("click Polygon", "wait 0.1", "click Up#2");
         Assert.Equal(6, Session.Find<MeshFilter>("Shape").mesh.vertices.Length);
         Assert.Equal("s=6;x=2;o=2d", Current.data);
-        Player.Frame(() => { Size("s").Field<TMP_InputField>("input").text = "12"; Size("s").check(); });
+        s.Run("type Value#2 12");
         Assert.Equal(10, Current.sides);
-        Assert.False(Children(Size("s").transform).Single(t => t.name == "Up").GetComponent<Button>().interactable);
+        Assert.False(Session.Find<Button>("Up#2").interactable);
+        Assert.True(Session.Find<Button>("Up").interactable);
     }
 
     [Fact]
