@@ -31,11 +31,15 @@ static class Ui
         return label;
     }
 
-    /// <summary>A text whose content a `language` component takes from the language file by id.</summary>
+    /// <summary>A text whose content a `language` component takes from the language file by id;
+    /// the id is set before the label wakes, as a scene's saved fields are.</summary>
     public static language Label(string name, Transform parent, string id)
     {
-        var label = Text(name, parent, id).gameObject.AddComponent<language>();
+        var text = Text(name, parent, id).gameObject;
+        text.SetActive(false);
+        var label = text.AddComponent<language>();
         label.id = id;
+        text.SetActive(true);
         return label;
     }
 

@@ -175,12 +175,12 @@ public class Shape
         else
         {
             // Other shapes list each vertex as x,y,z, leaving zero components empty, so (1, 0,
-            // 0.5) becomes "1,,0.5;". These numbers use the device culture.
+            // 0.5) becomes "1,,0.5;". These numbers keep a dot as well.
             foreach (var v in vertices)
             {
-                var fx = v.x == 0 ? "" : Round(v.x,2)+"";
-                var fy = v.y == 0 ? "" : Round(v.y,2)+"";
-                var fz = v.z == 0 ? "" : Round(v.z,2)+"";
+                var fx = v.x == 0 ? "" : Round(v.x,2).ToString("G", new CultureInfo("en-US"));
+                var fy = v.y == 0 ? "" : Round(v.y,2).ToString("G", new CultureInfo("en-US"));
+                var fz = v.z == 0 ? "" : Round(v.z,2).ToString("G", new CultureInfo("en-US"));
                 d += fx + "," + fy + "," + fz + ";";
             }
 

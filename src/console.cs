@@ -23,6 +23,7 @@ public class console : MonoBehaviour
     {
         if (toggle == null || toggle.isOn)
         {
+            StopAllCoroutines();
             StartCoroutine(StartCountdown(text, countDown));
         }
         return;

@@ -141,10 +141,9 @@ public class download : MonoBehaviour
                 // download is saved.
                 if (Read(file, path) != "")
                 {
-                    // Compares by substring on the stored node's JSON text, so any quotes around
-                    // the stored value do not matter. Example: a stored "1.2" contains a remote
-                    // 1.2, so nothing is saved.
-                    newVersion = JSON.Parse(Read(file, path))["version"].ToString().Contains(version)?false:true;
+                    // Compares the stored value with the remote one, so a stored "1.2" and a
+                    // remote 1.2 are the same version and nothing is saved.
+                    newVersion = JSON.Parse(Read(file, path))["version"].Value != version;
                 }
 
 

@@ -16,7 +16,7 @@ public class language : MonoBehaviour
 
     public string lang;
 
-    void Start()
+    void Awake()
     {
         text = this.gameObject.GetComponent<TMP_Text>();
         layout = this.gameObject.transform.parent.GetComponent<LayoutGroup>();

@@ -127,6 +127,7 @@ public class makeOptions : MonoBehaviour
         isDone = false;
         if(visible) lastVisibleShape.setData(o);
         this.clear();
+        formated.Clear();
         if (o.changeX != null)
         {
             if (o.changeX == true)

@@ -21,20 +21,26 @@ public class pdfMaker
         WriterProperties wp = new WriterProperties();
         wp.SetPdfVersion(PdfVersion.PDF_2_0);
         PdfWriter Pdf = new PdfWriter(UnityEngine.Application.persistentDataPath + $"/Shapes_{date }-{j}.pdf", wp);
-        PdfDocument doc = new PdfDocument(Pdf);
-        doc.SetDefaultPageSize(PageSize.A4);
-        Document pdfDoc = new Document(doc);
-        PdfFont font = PdfFontFactory.CreateFont(UnityEngine.Application.streamingAssetsPath + "/Roboto.ttf", "Identity-H", true);
-        pdfDoc.SetFont(font);
-        for (int i = 0; i < shapes.Count; i++)
+        try
         {
-            UnityEngine.Debug.Log(i);
-            addLine(pdfDoc, shapes[i], i);
+            PdfDocument doc = new PdfDocument(Pdf);
+            doc.SetDefaultPageSize(PageSize.A4);
+            Document pdfDoc = new Document(doc);
+            PdfFont font = PdfFontFactory.CreateFont(UnityEngine.Application.streamingAssetsPath + "/Roboto.ttf", "Identity-H", true);
+            pdfDoc.SetFont(font);
+            for (int i = 0; i < shapes.Count; i++)
+            {
+                UnityEngine.Debug.Log(i);
+                addLine(pdfDoc, shapes[i], i);
+            }
+            pdfDoc.Add(t);
+            pdfDoc.Close();
+            doc.Close();
         }
-        pdfDoc.Add(t);
-        pdfDoc.Close();
-        doc.Close();
-        Pdf.Close();
+        finally
+        {
+            Pdf.Close();
+        }
     }
 
     private void addLine(Document document, Shape shape, int i)

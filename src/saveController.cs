@@ -70,7 +70,7 @@ public class saveController : MonoBehaviour
                     if (randomObj.isOn)
                         exercise.makeExercise(random, false);
                     yield return new WaitUntil(() => { return exercise.isDone; });
-                    total = exercise.formated.Count - 1;
+                    total = exercise.formated.Count;
                     Debug.Log(total);
                     rand = UnityEngine.Random.Range(1, UnityEngine.Mathf.Clamp(total, 1, 10));
                     random.selectedExercises = new List<string>();

@@ -156,7 +156,10 @@ public class shapeMaker : MonoBehaviour
     void makeLines()
     {
         if (lines != null)
+        {
+            Destroy(lines.GetComponent<MeshFilter>().mesh);
             Destroy(lines);
+        }
 
         lines = new GameObject("sides");
         lines.transform.parent = go.transform;

@@ -41,7 +41,7 @@ public class sizeCheck : MonoBehaviour
     float last = 1;
     public String removesuffix() {
         var txt = input.text;
-        txt = System.Text.RegularExpressions.Regex.Replace(txt, "[^\\d\\,]", "");
+        txt = System.Text.RegularExpressions.Regex.Replace(txt, "[^\\d\\,\\.]", "").Replace('.', ',');
         Debug.Log(txt);
         String num = "";
         bool first = true;
@@ -54,6 +54,7 @@ public class sizeCheck : MonoBehaviour
                 first = false;
         }
             
+        num = num.Replace(",", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
         input.text = num;
         Debug.Log(num);
         return num;

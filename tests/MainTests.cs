@@ -100,6 +100,10 @@ public class MainTests
         Assert.Equal("s=4;x=0.5;o=0", Current.data);
         Assert.Equal("0.5 cm", Session.Find<TMP_InputField>("Value").text);
         Assert.False(Session.Find<Button>("Down").interactable);
+        s.Run("type Value 2.5", "click Up");
+        Assert.Equal("s=4;x=3.5;o=0", Current.data);
+        s.Run("type Value 1,5");
+        Assert.Equal("s=4;x=1.5;o=0", Current.data);
 
         s.Run("click Cuboid", "wait 0.1");
         float Top() => Session.Find<MeshFilter>("Shape").mesh.vertices.Max(v => v.y);
@@ -195,6 +199,13 @@ public class MainTests
         var exercises = Session.Find<makeOptions>("Exercises").formated.Select(l => l.lang).ToArray();
         Assert.Equal(new[] { "Draw the shape", "Calculate the perimeter", "Calculate the surface area" }, exercises);
         Assert.DoesNotContain("edge", string.Join("\n", s.Files("Shapes_*.pdf").Select(PdfText)));
+
+        var data = Path.Combine(s.streaming, "shapesData.json");
+        File.WriteAllText(data, File.ReadAllText(data).Replace("[\"shape\", \"surface\"]", "[\"surface\"]"));
+        foreach (var f in s.Files("Shapes_*.pdf")) File.Delete(f);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+        s.Run("wait 3", "click Tent", "wait 0.1", "toggle Random exercises", "click Generate", "wait 0.1");
+        Assert.Contains("1) Calculate the surface area.", PdfText(s.Files("Shapes_*.pdf").Single()));
     }
 
     [Fact]
@@ -209,6 +220,13 @@ public class MainTests
         Assert.Equal("Naloga", Label(Child("ExercisesPanel")));
         Assert.Equal("Svetli način", Session.Text("ModeLabel"));
         Assert.Null(Session.Find("LoadingScreen"));
+
+        var prefab = Player.Prefab("Fresh");
+        var text = new GameObject("Label");
+        text.transform.SetParent(prefab.transform);
+        text.AddComponent<TextMeshProUGUI>();
+        text.AddComponent<language>().id = "cube";
+        Assert.Equal("Kocka", Label(UnityEngine.Object.Instantiate(prefab).transform));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using MakeShapes;
 using UnityEngine;
@@ -80,17 +81,22 @@ public class ShapesTests
         Assert.Equal(4 * edge + 4 * slant, s.perimeter.Value, 4);
         float face = Shapes.surface(s.vertices[0], s.vertices[1], apex);
         Assert.Equal(edge * edge + 4 * face, s.surface.Value, 3);
-        Assert.Equal(edge * edge * 2, s.volume.Value, 4);
+        Assert.Equal(edge * edge * 2 * edge / 3, s.volume.Value, 4);
     }
 
     [Fact]
     public void AShapeGivenAsPointsKeepsExactlyThoseCorners()
     {
-        var points = new float[] { 1, 0, 1, -1, 0, 1, -1, 0, -1, 1, 0, -1, 0, 2, 0 };
+        var points = new float[] { 1, 0, 1, -1, 0, 1, -1, 0, -1, 1, 0, -1, 0, 2.5f, 0 };
         var s = new Shape { shape = "1", points = points };
         s.makeObject();
         Assert.Equal(4, s.sides);
         Assert.Equal(points, s.vertices.SelectMany(v => new[] { v.x, v.y, v.z }));
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("sl-SI");
+        try { s.change(1, "x"); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal("1,,1;-1,,1;-1,,-1;1,,-1;,2.5,;o=1", s.data);
         var flat = new Shape { shape = "2d", points = new float[] { 0, 0, 0, 2, 0, 0, 2, 0, 1 } };
         flat.makeObject();
         Assert.Equal(3, flat.sides);

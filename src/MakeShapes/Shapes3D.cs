@@ -244,9 +244,9 @@ namespace MakeShapes
         }
 
         /// <summary>
-        /// Multiplies the base area by a height. The area comes from the first (sides-2)*3 triangle
-        /// indices, which form the cap fan, so triangles must already have run. With fewer than 2
-        /// sides the length is negative and SubArray throws.
+        /// Multiplies the base area by a height, and a pyramid's by a third of it. The area comes from
+        /// the first (sides-2)*3 triangle indices, which form the cap fan, so triangles must already
+        /// have run. With fewer than 2 sides the length is negative and SubArray throws.
         /// </summary>
         public static void volume (Shape shape)
         {
@@ -262,9 +262,9 @@ namespace MakeShapes
                     break;
 
                 case "1":
-                    // For a pyramid the factor is shape.y when changeY is true, and shape.x
-                    // otherwise, including when changeY is null.
-                    volume = volume * (shape.changeY == true ? (float)shape.y : (float)shape.x);
+                    // The pyramid height is the apex's height above the base ring, and a pyramid
+                    // holds a third of the prism on the same base.
+                    volume = volume * (vertices [sides].y - vertices [0].y) / 3;
                     break;
             }
             Debug.Log (volume);

@@ -50,6 +50,8 @@ namespace ReadJson
             progressBar.fillAmount = 1;
 
             yield return new WaitForSeconds(.2f);
+
+            loadingScreen.SetActive(false);
         }
 
 

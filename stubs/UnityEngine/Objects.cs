@@ -110,6 +110,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => Player.Start(this, routine);
+        public void StopAllCoroutines() => Player.Stop(this);
     }
 
     public class Transform : Component
