@@ -29,8 +29,8 @@ public class languageDropDown : MonoBehaviour
             for (int i = 0; i < ReadJson.readJson.userData["languages"].Count; i++)
             {
                 JSONNode a = ReadJson.readJson.userData["languages"][i];
-                names.Add((string) a["name"]);
-                iso3166.Add((string) a["iso3166"]);
+                names.Add(a["name"]);
+                iso3166.Add(a["iso3166"]);
                 if (temp == a["iso3166"])
                 {
                     n = i;

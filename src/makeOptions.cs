@@ -31,15 +31,15 @@ public class makeOptions : MonoBehaviour
         {
             for (var i = 0; i < ReadJson.readJson.shapesList["draw"].Count; i++)
             {
-                this.draw.Add((string) ReadJson.readJson.shapesList["draw"][i]);
+                this.draw.Add(ReadJson.readJson.shapesList["draw"][i]);
             }
             for (var i = 0; i < ReadJson.readJson.shapesList["calculate"].Count; i++)
             {
-                this.calculate.Add((string)ReadJson.readJson.shapesList["calculate"][i]);
+                this.calculate.Add(ReadJson.readJson.shapesList["calculate"][i]);
             }
             for (var i = 0; i < ReadJson.readJson.shapesList["x"].Count; i++)
             {
-                this.x.Add((string)ReadJson.readJson.shapesList["x"][i]);
+                this.x.Add(ReadJson.readJson.shapesList["x"][i]);
             }
         }
 

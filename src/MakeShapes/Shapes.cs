@@ -110,7 +110,7 @@ namespace MakeShapes
 
         public static float calculate (int sides, float axis)
         {
-            return (float)(3 * axis / (axis + 5)) * sizeCalculate (sides);
+            return 3 * axis / (axis + 5) * sizeCalculate (sides);
         }
 
         public static float length (Vector3 v1, Vector3 v2)

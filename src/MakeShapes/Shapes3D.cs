@@ -172,7 +172,7 @@ namespace MakeShapes
                     // Three edges per side: the first-ring edge, the matching second-ring edge,
                     // and the edge joining i to i+sides. With 4 sides this gives 12 edges and 24
                     // entries.
-                    shape.lines = new int[(int)shape.sides * 2 * 3];
+                    shape.lines = new int[sides * 2 * 3];
                     for (int i = 0; i < sides; i++)
                     {
                         shape.lines [index] = i;
@@ -190,7 +190,7 @@ namespace MakeShapes
                 case "1":
                     // Two edges per side: the base edge and the edge from i to the apex at index
                     // sides.
-                    shape.lines = new int[(int)shape.sides * 2 * 2];
+                    shape.lines = new int[sides * 2 * 2];
                     for (int i = 0; i < sides; i++)
                     {
                         shape.lines [index] = i;
@@ -213,7 +213,7 @@ namespace MakeShapes
         public static void perimeter (Shape shape)
         {
             float perimeter = 0f;
-            Vector3[] vertices = (Vector3[]) shape.vertices;
+            Vector3[] vertices = shape.vertices;
             int sides = (int) shape.sides;
 
             switch (shape.shape)
@@ -251,7 +251,7 @@ namespace MakeShapes
         public static void volume (Shape shape)
         {
             int sides = (int) shape.sides;
-            Vector3[] vertices = (Vector3[]) shape.vertices;
+            Vector3[] vertices = shape.vertices;
             float volume = Shapes2D.surface (vertices, SubArray (shape.triangles, 0, (sides - 2) * 3));
             switch (shape.shape)
             {
