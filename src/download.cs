@@ -243,7 +243,6 @@ public class download : MonoBehaviour
     {
         List<string> s = new List<string>();
         List<string> l = sl.iso3166;
-        List<bool> t = sl.toggles;
 
         for (int i = 0; i < l.Count; i++)
         {

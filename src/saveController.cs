@@ -110,10 +110,9 @@ public class saveController : MonoBehaviour
 
     private int giveMeANumber(HashSet<int> set, int irange)
     {
-        var exclude = set;
-        var range = Enumerable.Range(0, irange).Where(i => !exclude.Contains(i));
+        var range = Enumerable.Range(0, irange).Where(i => !set.Contains(i));
         var rand = new System.Random();
-        int index = rand.Next(0, irange - exclude.Count);
+        int index = rand.Next(0, irange - set.Count);
         return range.ElementAt(index);
     }
 

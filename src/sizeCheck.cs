@@ -104,9 +104,9 @@ public class sizeCheck : MonoBehaviour
 
         try
         {
-            var t = float.Parse(removesuffix()) + 0; 
+            var t = float.Parse(removesuffix());
             Debug.Log(t);
-            var num = Mathf.Max(float.Parse(removesuffix()) + 0, min);
+            var num = Mathf.Max(float.Parse(removesuffix()), min);
             if (max > 0)
                 num = Mathf.Min(num, max);
         
