@@ -47,15 +47,15 @@ namespace MakeShapes
                     combination = new Vector3[sides * 2];
                     // The first ring is built with offset -max/2 and the second with +max/2. Each
                     // is copied in order, so vertex i and vertex i+sides are partners.
-                    Vector3[] top = Shapes2D.vertices (sides, max, -max / 2);
+                    Vector3[] bottom = Shapes2D.vertices (sides, max, -max / 2);
                     for (int i = 0; i < sides; i++)
                     {
-                        combination [i] = top [i];
+                        combination [i] = bottom [i];
                     }
-                    Vector3[] bottom = Shapes2D.vertices (sides, max, max / 2);
+                    Vector3[] top = Shapes2D.vertices (sides, max, max / 2);
                     for (int i = sides; i < sides * 2; i++)
                     {
-                        combination [i] = bottom [i - sides];
+                        combination [i] = top [i - sides];
                     }
                     break;
 
